@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 
 namespace Sydadex.Shared.Logs
 {
@@ -94,35 +93,35 @@ namespace Sydadex.Shared.Logs
             {
                 case Log.LevelType.Debug:
                     {
-                        if ((bool)l_Logger.IsDebugEnabled)
+                        if (l_Logger.IsDebugEnabled)
                             l_Logger.Debug((object)l_Description);
                         break;
                     }
 
                 case Log.LevelType.Info:
                     {
-                        if ((bool)l_Logger.IsInfoEnabled)
+                        if (l_Logger.IsInfoEnabled)
                             l_Logger.Info((object)l_Description);
                         break;
                     }
 
                 case Log.LevelType.Warning:
                     {
-                        if ((bool)l_Logger.IsWarnEnabled)
+                        if (l_Logger.IsWarnEnabled)
                             l_Logger.Warn((object)l_Description);
                         break;
                     }
 
                 case Log.LevelType.Errore:
                     {
-                        if ((bool)l_Logger.IsErrorEnabled)
+                        if (l_Logger.IsErrorEnabled)
                             l_Logger.Error((object)l_Description);
                         break;
                     }
 
                 case Log.LevelType.Fatal:
                     {
-                        if ((bool)l_Logger.IsFatalEnabled)
+                        if (l_Logger.IsFatalEnabled)
                             l_Logger.Fatal((object)l_Description);
                         break;
                     }
@@ -199,7 +198,7 @@ namespace Sydadex.Shared.Logs
                     {
                         // The " - " separator is added only once text exists, so the first pair
                         // has no leading separator.
-                        l_Description = l_Description + string.Format("{0}{1}='{2}'", string.IsNullOrEmpty(l_Description) ? string.Empty : " - ", ParametersName[l_Index], RuntimeHelpers.GetObjectValue(ParametersValue[l_Index]));
+                        l_Description = l_Description + string.Format("{0}{1}='{2}'", string.IsNullOrEmpty(l_Description) ? string.Empty : " - ", ParametersName[l_Index], ParametersValue[l_Index]);
                     }
                 }
                 // If every value was null, the text is still null here, so the message becomes
@@ -213,35 +212,35 @@ namespace Sydadex.Shared.Logs
                 {
                     case Log.LevelType.Debug:
                         {
-                            if ((bool)l_Logger.IsDebugEnabled)
+                            if (l_Logger.IsDebugEnabled)
                                 l_Logger.Debug((object)l_Description);
                             break;
                         }
 
                     case Log.LevelType.Info:
                         {
-                            if ((bool)l_Logger.IsInfoEnabled)
+                            if (l_Logger.IsInfoEnabled)
                                 l_Logger.Info((object)l_Description);
                             break;
                         }
 
                     case Log.LevelType.Warning:
                         {
-                            if ((bool)l_Logger.IsWarnEnabled)
+                            if (l_Logger.IsWarnEnabled)
                                 l_Logger.Warn((object)l_Description);
                             break;
                         }
 
                     case Log.LevelType.Errore:
                         {
-                            if ((bool)l_Logger.IsErrorEnabled)
+                            if (l_Logger.IsErrorEnabled)
                                 l_Logger.Error((object)l_Description);
                             break;
                         }
 
                     case Log.LevelType.Fatal:
                         {
-                            if ((bool)l_Logger.IsFatalEnabled)
+                            if (l_Logger.IsFatalEnabled)
                                 l_Logger.Fatal((object)l_Description);
                             break;
                         }
@@ -302,35 +301,35 @@ namespace Sydadex.Shared.Logs
                 {
                     case Log.LevelType.Debug:
                         {
-                            if ((bool)l_Logger.IsDebugEnabled)
+                            if (l_Logger.IsDebugEnabled)
                                 l_Logger.Debug((object)LogText);
                             break;
                         }
 
                     case Log.LevelType.Info:
                         {
-                            if ((bool)l_Logger.IsInfoEnabled)
+                            if (l_Logger.IsInfoEnabled)
                                 l_Logger.Info((object)LogText);
                             break;
                         }
 
                     case Log.LevelType.Warning:
                         {
-                            if ((bool)l_Logger.IsWarnEnabled)
+                            if (l_Logger.IsWarnEnabled)
                                 l_Logger.Warn((object)LogText);
                             break;
                         }
 
                     case Log.LevelType.Errore:
                         {
-                            if ((bool)l_Logger.IsErrorEnabled)
+                            if (l_Logger.IsErrorEnabled)
                                 l_Logger.Error((object)LogText);
                             break;
                         }
 
                     case Log.LevelType.Fatal:
                         {
-                            if ((bool)l_Logger.IsFatalEnabled)
+                            if (l_Logger.IsFatalEnabled)
                                 l_Logger.Fatal((object)LogText);
                             break;
                         }
@@ -342,35 +341,35 @@ namespace Sydadex.Shared.Logs
                 {
                     case Log.LevelType.Debug:
                         {
-                            if ((bool)l_Logger.IsDebugEnabled)
+                            if (l_Logger.IsDebugEnabled)
                                 l_Logger.Debug((object)string.Empty, Ex);
                             break;
                         }
 
                     case Log.LevelType.Info:
                         {
-                            if ((bool)l_Logger.IsInfoEnabled)
+                            if (l_Logger.IsInfoEnabled)
                                 l_Logger.Info((object)string.Empty, Ex);
                             break;
                         }
 
                     case Log.LevelType.Warning:
                         {
-                            if ((bool)l_Logger.IsWarnEnabled)
+                            if (l_Logger.IsWarnEnabled)
                                 l_Logger.Warn((object)string.Empty, Ex);
                             break;
                         }
 
                     case Log.LevelType.Errore:
                         {
-                            if ((bool)l_Logger.IsErrorEnabled)
+                            if (l_Logger.IsErrorEnabled)
                                 l_Logger.Error((object)string.Empty, Ex);
                             break;
                         }
 
                     case Log.LevelType.Fatal:
                         {
-                            if ((bool)l_Logger.IsFatalEnabled)
+                            if (l_Logger.IsFatalEnabled)
                                 l_Logger.Fatal((object)string.Empty, Ex);
                             break;
                         }
