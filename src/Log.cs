@@ -52,25 +52,25 @@ namespace Sydadex.Shared.Logs
             {
                 case Log.LoggerType.Program:
                     {
-                        l_Logger = (log4net.ILog)log4net.LogManager.GetLogger(Log.LoggerProgram);
+                        l_Logger = log4net.LogManager.GetLogger(Log.LoggerProgram);
                         break;
                     }
 
                 case Log.LoggerType.Query:
                     {
-                        l_Logger = (log4net.ILog)log4net.LogManager.GetLogger(Log.LoggerQuery);
+                        l_Logger = log4net.LogManager.GetLogger(Log.LoggerQuery);
                         break;
                     }
 
                 case Log.LoggerType.Errors:
                     {
-                        l_Logger = (log4net.ILog)log4net.LogManager.GetLogger(Log.LoggerErrors);
+                        l_Logger = log4net.LogManager.GetLogger(Log.LoggerErrors);
                         break;
                     }
 
                 default:
                     {
-                        l_Logger = (log4net.ILog)log4net.LogManager.GetLogger(string.Empty);
+                        l_Logger = log4net.LogManager.GetLogger(string.Empty);
                         break;
                     }
             }
@@ -155,25 +155,25 @@ namespace Sydadex.Shared.Logs
             {
                 case Log.LoggerType.Program:
                     {
-                        l_Logger = (log4net.ILog)log4net.LogManager.GetLogger(Log.LoggerProgram);
+                        l_Logger = log4net.LogManager.GetLogger(Log.LoggerProgram);
                         break;
                     }
 
                 case Log.LoggerType.Query:
                     {
-                        l_Logger = (log4net.ILog)log4net.LogManager.GetLogger(Log.LoggerQuery);
+                        l_Logger = log4net.LogManager.GetLogger(Log.LoggerQuery);
                         break;
                     }
 
                 case Log.LoggerType.Errors:
                     {
-                        l_Logger = (log4net.ILog)log4net.LogManager.GetLogger(Log.LoggerErrors);
+                        l_Logger = log4net.LogManager.GetLogger(Log.LoggerErrors);
                         break;
                     }
 
                 default:
                     {
-                        l_Logger = (log4net.ILog)log4net.LogManager.GetLogger(string.Empty);
+                        l_Logger = log4net.LogManager.GetLogger(string.Empty);
                         break;
                     }
             }
@@ -263,25 +263,25 @@ namespace Sydadex.Shared.Logs
             {
                 case Log.LoggerType.Program:
                     {
-                        l_Logger = (log4net.ILog)log4net.LogManager.GetLogger(Log.LoggerProgram);
+                        l_Logger = log4net.LogManager.GetLogger(Log.LoggerProgram);
                         break;
                     }
 
                 case Log.LoggerType.Query:
                     {
-                        l_Logger = (log4net.ILog)log4net.LogManager.GetLogger(Log.LoggerQuery);
+                        l_Logger = log4net.LogManager.GetLogger(Log.LoggerQuery);
                         break;
                     }
 
                 case Log.LoggerType.Errors:
                     {
-                        l_Logger = (log4net.ILog)log4net.LogManager.GetLogger(Log.LoggerErrors);
+                        l_Logger = log4net.LogManager.GetLogger(Log.LoggerErrors);
                         break;
                     }
 
                 default:
                     {
-                        l_Logger = (log4net.ILog)log4net.LogManager.GetLogger(string.Empty);
+                        l_Logger = log4net.LogManager.GetLogger(string.Empty);
                         break;
                     }
             }
