@@ -182,73 +182,70 @@ namespace Sydadex.Shared.Logs
                 Log.NDCPush(NDCMessage.Trim());
             }
             l_Description = null;
-            checked
+            int l_Index = 0;
+            // The loop runs over the names array, so every name needs a value at the same
+            // index. A shorter values array throws IndexOutOfRangeException, and extra values
+            // are ignored.
+            int LoopTo = ParametersName.GetUpperBound(0);
+            for (l_Index = 0; l_Index <= LoopTo; ++l_Index)
             {
-                int l_Index = 0;
-                // The loop runs over the names array, so every name needs a value at the same
-                // index. A shorter values array throws IndexOutOfRangeException, and extra values
-                // are ignored.
-                int LoopTo = ParametersName.GetUpperBound(0);
-                for (l_Index = 0; l_Index <= LoopTo; ++l_Index)
+                // Null values are skipped along with their names. For names
+                // {"@Id","@Code","@Qty"} and values {5,null,3}, the text is "@Id='5' -
+                // @Qty='3'".
+                if (ParametersValue[l_Index] != null)
                 {
-                    // Null values are skipped along with their names. For names
-                    // {"@Id","@Code","@Qty"} and values {5,null,3}, the text is "@Id='5' -
-                    // @Qty='3'".
-                    if (ParametersValue[l_Index] != null)
+                    // The " - " separator is added only once text exists, so the first pair
+                    // has no leading separator.
+                    l_Description = l_Description + string.Format("{0}{1}='{2}'", string.IsNullOrEmpty(l_Description) ? string.Empty : " - ", ParametersName[l_Index], ParametersValue[l_Index]);
+                }
+            }
+            // If every value was null, the text is still null here, so the message becomes
+            // just "LogText: ".
+            if (!string.IsNullOrEmpty(LogText))
+            {
+                l_Description = LogText + ": " + l_Description;
+            }
+
+            switch (LevelType)
+            {
+                case Log.LevelType.Debug:
                     {
-                        // The " - " separator is added only once text exists, so the first pair
-                        // has no leading separator.
-                        l_Description = l_Description + string.Format("{0}{1}='{2}'", string.IsNullOrEmpty(l_Description) ? string.Empty : " - ", ParametersName[l_Index], ParametersValue[l_Index]);
+                        if (l_Logger.IsDebugEnabled)
+                            l_Logger.Debug((object)l_Description);
+                        break;
                     }
-                }
-                // If every value was null, the text is still null here, so the message becomes
-                // just "LogText: ".
-                if (!string.IsNullOrEmpty(LogText))
-                {
-                    l_Description = LogText + ": " + l_Description;
-                }
 
-                switch (LevelType)
-                {
-                    case Log.LevelType.Debug:
-                        {
-                            if (l_Logger.IsDebugEnabled)
-                                l_Logger.Debug((object)l_Description);
-                            break;
-                        }
+                case Log.LevelType.Info:
+                    {
+                        if (l_Logger.IsInfoEnabled)
+                            l_Logger.Info((object)l_Description);
+                        break;
+                    }
 
-                    case Log.LevelType.Info:
-                        {
-                            if (l_Logger.IsInfoEnabled)
-                                l_Logger.Info((object)l_Description);
-                            break;
-                        }
+                case Log.LevelType.Warning:
+                    {
+                        if (l_Logger.IsWarnEnabled)
+                            l_Logger.Warn((object)l_Description);
+                        break;
+                    }
 
-                    case Log.LevelType.Warning:
-                        {
-                            if (l_Logger.IsWarnEnabled)
-                                l_Logger.Warn((object)l_Description);
-                            break;
-                        }
+                case Log.LevelType.Errore:
+                    {
+                        if (l_Logger.IsErrorEnabled)
+                            l_Logger.Error((object)l_Description);
+                        break;
+                    }
 
-                    case Log.LevelType.Errore:
-                        {
-                            if (l_Logger.IsErrorEnabled)
-                                l_Logger.Error((object)l_Description);
-                            break;
-                        }
-
-                    case Log.LevelType.Fatal:
-                        {
-                            if (l_Logger.IsFatalEnabled)
-                                l_Logger.Fatal((object)l_Description);
-                            break;
-                        }
-                }
-                if (!string.IsNullOrEmpty(NDCMessage))
-                {
-                    Log.NDCPop();
-                }
+                case Log.LevelType.Fatal:
+                    {
+                        if (l_Logger.IsFatalEnabled)
+                            l_Logger.Fatal((object)l_Description);
+                        break;
+                    }
+            }
+            if (!string.IsNullOrEmpty(NDCMessage))
+            {
+                Log.NDCPop();
             }
         }
 
