@@ -182,12 +182,10 @@ namespace Sydadex.Shared.Logs
                 Log.NDCPush(NDCMessage.Trim());
             }
             l_Description = null;
-            int l_Index = 0;
             // The loop runs over the names array, so every name needs a value at the same
             // index. A shorter values array throws IndexOutOfRangeException, and extra values
             // are ignored.
-            int LoopTo = ParametersName.GetUpperBound(0);
-            for (l_Index = 0; l_Index <= LoopTo; ++l_Index)
+            for (int l_Index = 0; l_Index < ParametersName.Length; ++l_Index)
             {
                 // Null values are skipped along with their names. For names
                 // {"@Id","@Code","@Qty"} and values {5,null,3}, the text is "@Id='5' -
